@@ -168,9 +168,8 @@ public class MainController : MonoBehaviour
         // Ceiling division, e.g. map 1000 and k 300 gives 3 + 1 = 4 tiles per side.
         int countSprite = size_game_map / k + (size_game_map % k == 0 ? 0 : 1);
 
-        // Integer division before the float conversion, so 1000 / 4 = 250 but 1000 / 3 gives 333,
-        // not 333.33.
-        float pSize = size_game_map / countSprite;
+        // Float division, so 1000 / 3 gives 333.33 and the tiles reach the map's edge.
+        float pSize = (float)size_game_map / countSprite;
         float scale_k = (pSize / k) * 100 * k_sjatiya_sprite;
 
         // Empty template object; each clone gets its own SpriteRenderer, and the template is

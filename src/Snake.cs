@@ -76,6 +76,8 @@ public class Snake : MonoBehaviour
         .Where(coll => !ColliderTailList.Any(value => value == coll))
         .Subscribe(coll =>
         {
+            // A bot whose head hits the player's body counts as eaten by the player.
+            if (main.player.snake.ColliderTailList.Contains(coll)) main.stat_eat_bot++;
             Death();
         }).AddTo(this);
 

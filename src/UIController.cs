@@ -136,10 +136,10 @@ public class UIController : MonoBehaviour {
 		result.SetActive (true);
 		max_mass.text = main.stat_max_mass.ToString ();
 		sum_mass.text = main.stat_eat_mass.ToString ();
+		eat_bot.text = main.stat_eat_bot.ToString ();
 		TimeSpan t  = TimeSpan.FromSeconds( main.stat_time_game );
-		// Only minutes and seconds are shown, and hours are dropped. For example, 3725 s shows as
-		// "02:05".
-		string answer=string.Format("{0:D2}:{1:D2}", t.Minutes,t.Seconds);
+		// Whole minutes and seconds are shown. For example, 3725 s shows as "62:05".
+		string answer=string.Format("{0:D2}:{1:D2}", (int)t.TotalMinutes,t.Seconds);
 		time_game.text = answer;
 	}
 
