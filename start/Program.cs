@@ -112,9 +112,8 @@ namespace SnakeGame
             if (snake != null)
                 s.AppendLine($"player: mass {snake.Mass.Value}, tail parts {snake.TransTailList.Count}, head {snake.HeadTrans.position}, " +
                     $"heading {snake.HeadTrans.rotation.eulerAngles.y:F0}, camera {main.camera.transform.position}");
-            if (main.spawn.bot_list != null)
-                s.AppendLine("bots: " + string.Join(", ", main.spawn.bot_list.Where(b => b != null && b.snake != null).Select(b => b.gameObject.name + " " + b.snake.HeadTrans.position))
-                    + $"; food: {UnityEngine.Object.FindObjectsOfType<Food>().Length}");
+            s.AppendLine("bots: " + string.Join(", ", main.spawn.bot_list.Select(b => b.gameObject.name + " " + b.snake.HeadTrans.position))
+                + $"; food: {UnityEngine.Object.FindObjectsOfType<Food>().Length}");
             if (ui.result.activeInHierarchy)
                 s.AppendLine($"results: size {ui.max_mass.text}, eaten {ui.sum_mass.text}, bots eaten {ui.eat_bot.text}, time {ui.time_game.text}");
             if (ui.skins.activeInHierarchy)

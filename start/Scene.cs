@@ -9,7 +9,7 @@ namespace SnakeGame
 {
     public class Scene
     {
-        public const int SnakeLayer = 8;
+        const int SnakeLayer = 8;
 
         public MainController main;
         public UIController ui;

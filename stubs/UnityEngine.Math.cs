@@ -122,12 +122,12 @@ namespace UnityEngine
         public static void InitState(int seed) => generator = new System.Random(seed);
         public static float value => (float)generator.NextDouble();
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
-        public static int Range(int min, int max) => max <= min ? min : generator.Next(min, max);
+        public static int Range(int min, int max) => generator.Next(min, max);
     }
 
     public struct Color
     {
-        public float r, g, b, a;
-        public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
+        public float r, g, b;
+        public Color(float r, float g, float b) { this.r = r; this.g = g; this.b = b; }
     }
 }

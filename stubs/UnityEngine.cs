@@ -146,24 +146,22 @@ namespace UnityEngine
 
     public class Transform : Component
     {
-        Vector3 localPos;
         Quaternion localRot = Quaternion.identity;
-        Vector3 localSize = Vector3.one;
         [NonSerialized] Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
 
-        public Vector3 localPosition { get => localPos; set => localPos = value; }
-        public Vector3 localScale { get => localSize; set => localSize = value; }
-        Vector3 lossyScale => parentT is null ? localSize : Vector3.Scale(parentT.lossyScale, localSize);
+        public Vector3 localPosition { get; set; }
+        public Vector3 localScale { get; set; } = Vector3.one;
+        Vector3 lossyScale => parentT is null ? localScale : Vector3.Scale(parentT.lossyScale, localScale);
 
         public Vector3 position
         {
-            get => parentT is null ? localPos : parentT.position + parentT.rotation * Vector3.Scale(parentT.lossyScale, localPos);
+            get => parentT is null ? localPosition : parentT.position + parentT.rotation * Vector3.Scale(parentT.lossyScale, localPosition);
             set
             {
-                if (parentT is null) { localPos = value; return; }
+                if (parentT is null) { localPosition = value; return; }
                 Vector3 p = Quaternion.Inverse(parentT.rotation) * (value - parentT.position), s = parentT.lossyScale;
-                localPos = new Vector3(p.x / s.x, p.y / s.y, p.z / s.z);
+                localPosition = new Vector3(p.x / s.x, p.y / s.y, p.z / s.z);
             }
         }
 
@@ -335,8 +333,7 @@ namespace UnityEngine
         internal static HashSet<long> touching = new HashSet<long>();
 
         static List<(SphereCollider c, Vector3 at, float r)> Spheres() =>
-            Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<SphereCollider>()
-                .Where(c => c.enabled).Select(c => (c, c.transform.position, c.radius * c.transform.size)).ToList();
+            Object.FindObjectsOfType<SphereCollider>().Where(c => c.enabled).Select(c => (c, c.transform.position, c.radius * c.transform.size)).ToList();
 
         // Sends OnTriggerEnter to both objects of each pair of spheres that began to overlap.
         internal static void Simulate()
@@ -356,7 +353,7 @@ namespace UnityEngine
             touching = now;
             foreach (var (a, b) in entered)
             {
-                if (!a.enabled || !b.enabled || a.destroyed || b.destroyed) continue;
+                if (!a.enabled || !b.enabled) continue;
                 a.gameObject.Send("OnTriggerEnter", b);
                 b.gameObject.Send("OnTriggerEnter", a);
             }
@@ -490,9 +487,10 @@ namespace UnityEngine
             Time.deltaTime = FrameTime * Time.timeScale;
             Time.time += Time.deltaTime;
             Physics.Simulate();
-            var live = objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<MonoBehaviour>().ToList();
-            foreach (var b in live.Where(b => !b.started && Live(b)).ToList())
+            var live = Object.FindObjectsOfType<MonoBehaviour>();
+            foreach (var b in live)
             {
+                if (b.started || !Live(b)) continue;
                 b.started = true;
                 b.Send("Start");
             }
@@ -500,7 +498,6 @@ namespace UnityEngine
                 if (b.started && Live(b)) b.Send("Update");
             foreach (var r in routines.ToList())
             {
-                if (!routines.Contains(r)) continue;
                 if (!Live(r.owner)) routines.Remove(r);
                 else if (Time.frameCount > r.frame && Time.time >= r.wake) Advance(r);
             }
