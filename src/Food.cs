@@ -38,7 +38,11 @@ public class Food : MonoBehaviour
             {
                 gameObject.SetActive(false);
                 if (isDestroyAfterEated)
+                {
+                    // The material instance made by .material is not destroyed with the object.
+                    Destroy(GetComponent<MeshRenderer>().material);
                     Destroy(gameObject);
+                }
             }
         }
     }

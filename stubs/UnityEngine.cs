@@ -32,6 +32,7 @@ namespace UnityEngine
 
         // Destroyed at the end of the frame, or of the first frame after t seconds of game time.
         public static void Destroy(GameObject obj, float t = 0f) => Engine.destroyQueue.Add((obj, Time.time + t));
+        public static void Destroy(Material obj) => obj.destroyed = true;
 
         public static T[] FindObjectsOfType<T>() =>
             Engine.objects.Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<T>().ToArray();
