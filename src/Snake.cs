@@ -137,7 +137,7 @@ public class Snake : MonoBehaviour
     {
         float angle = HeadTrans.rotation.eulerAngles.y;
         // Angle from +z to the input vector in degrees; the x sign picks the 180-360 half.
-        float vectorRot = Mathf.Acos(y_dir / Mathf.Sqrt(y_dir * y_dir + x_dir * x_dir)) * 57.2957795f;
+        float vectorRot = Mathf.Acos(y_dir / Mathf.Sqrt(y_dir * y_dir + x_dir * x_dir)) * Mathf.Rad2Deg;
         vectorRot = (x_dir < 0f) ? (360f - vectorRot) : vectorRot;
 
         float rot = vectorRot - angle;

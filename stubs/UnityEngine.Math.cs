@@ -109,6 +109,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
+        public const float Rad2Deg = 180f / MathF.PI;
         public static float Abs(float f) => Math.Abs(f);
         public static float Sqrt(float f) => MathF.Sqrt(f);
         public static float Acos(float f) => MathF.Acos(f);
