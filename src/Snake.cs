@@ -116,16 +116,16 @@ public class Snake : MonoBehaviour
         isDead.Value = true;
         // Splits mass over all tail segments, each leaving countFoodSnake pellets; e.g. mass 120
         // with 10 segments and 4 gives 3 per pellet, never below 1.
-        int Mass = this.Mass.Value / (ColliderTailList.Count * MainController.Instance.countFoodSnake);
-        Mass = Mass == 0 ? 1 : Mass;
+        int countFood = Mass.Value / (ColliderTailList.Count * MainController.Instance.countFoodSnake);
+        countFood = countFood == 0 ? 1 : countFood;
         // Colliders are disabled first so the dying body triggers nothing during the 0.1 seconds
         // before destruction.
         HeadCollider.enabled = false;
-        main.spawn.RespawnFoodSnake(HeadTrans.position, Mass);
+        main.spawn.RespawnFoodSnake(HeadTrans.position, countFood);
         for (int i = 0; i < ColliderTailList.Count; i++)
         {
             ColliderTailList[i].enabled = false;
-            main.spawn.RespawnFoodSnake(TransTailList[i].position, Mass);
+            main.spawn.RespawnFoodSnake(TransTailList[i].position, countFood);
         }
         Destroy(gameObject, .1f);
     }
