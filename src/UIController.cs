@@ -139,8 +139,7 @@ public class UIController : MonoBehaviour {
 		eat_bot.text = main.stat_eat_bot.ToString ();
 		TimeSpan t  = TimeSpan.FromSeconds( main.stat_time_game );
 		// Whole minutes and seconds are shown. For example, 3725 s shows as "62:05".
-		string answer=string.Format("{0:D2}:{1:D2}", (int)t.TotalMinutes,t.Seconds);
-		time_game.text = answer;
+		time_game.text = string.Format("{0:D2}:{1:D2}", (int)t.TotalMinutes,t.Seconds);
 	}
 
 	public void ShowPrefsSettings(){
