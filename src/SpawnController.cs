@@ -43,7 +43,7 @@ public class SpawnController : MonoBehaviour {
 				bot.transform.position = new Vector3 (Random.value * main.size_game_map, 1, Random.value * main.size_game_map);
 			}
 
-			bot.transform.localScale = Vector3.one*1.0f;
+			bot.transform.localScale = Vector3.one;
 			bot.name = "bot_" + i;
 			Bot b = bot.GetComponent<Bot> ();
 			bot_list.Add (b);
