@@ -9,7 +9,7 @@ using Xunit;
 public class JobTests : World
 {
     [Fact]
-    public void J01_LaunchSeedsProgressShowsTheMenuTilesTheMapAndMayShowAnAd()
+    public void LaunchSeedsProgressShowsTheMenuTilesTheMapAndMayShowAnAd()
     {
         int seed = Enumerable.Range(0, 100).First(s => { Random.InitState(s); return Random.value <= 0.2f; });
         Launch(seed: seed);
@@ -25,7 +25,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J02_PlaySpawnsThePlayerFoodAndBotsAndRunsTheClock()
+    public void PlaySpawnsThePlayerFoodAndBotsAndRunsTheClock()
     {
         Launch();
         game.scene.joystick.OnPointerDown(new PointerEventData { position = new Vector2(200f, 200f) });
@@ -45,7 +45,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J03_KeysSteerTheSnakeAndTheTailFollows()
+    public void KeysSteerTheSnakeAndTheTailFollows()
     {
         Play(0, 0);
         Vector3 start = player.HeadTrans.position;
@@ -57,7 +57,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J04_TheJoystickSteersTheSnake()
+    public void TheJoystickSteersTheSnake()
     {
         Play(0, 0);
         Run("drag -100 0 3");
@@ -66,7 +66,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J05_ThePlayerEatsFoodThatSlidesToItsHeadAndGrows()
+    public void ThePlayerEatsFoodThatSlidesToItsHeadAndGrows()
     {
         Play(1, 0);
         Food food = main.spawn.food_list[0];
@@ -83,7 +83,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J06_BotsWanderEatDieOnABodyLeaveFoodAndRespawn()
+    public void BotsWanderEatDieOnABodyLeaveFoodAndRespawn()
     {
         Play(1, 2);
         Bot a = main.spawn.bot_list[0], b = main.spawn.bot_list[1];
@@ -105,7 +105,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J07_ThePlayerDiesOnABotsBodyAndSeesTheResults()
+    public void ThePlayerDiesOnABotsBodyAndSeesTheResults()
     {
         Play(0, 1);
         Place(player, main.spawn.bot_list[0].snake.TransTailList[2].position);
@@ -122,7 +122,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J08_PauseStopsTimeResumeGoesOnAndMenuEndsTheRound()
+    public void PauseStopsTimeResumeGoesOnAndMenuEndsTheRound()
     {
         Play(0, 0);
         Run("wait 1", "esc");
@@ -141,7 +141,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J09_ABoughtSkinIsWornInTheNextRoundAndBotsWearRandomSkins()
+    public void ABoughtSkinIsWornInTheNextRoundAndBotsWearRandomSkins()
     {
         Launch();
         Run("coin", "skins");
@@ -156,7 +156,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J10_AddCoinGrantsCoinsOnlyWhenTheRewardedAdWasShown()
+    public void AddCoinGrantsCoinsOnlyWhenTheRewardedAdWasShown()
     {
         Launch(firstFrame: false);
         Run("coin");
@@ -168,7 +168,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J11_TheEnteredNameShowsAtTheNextLaunch()
+    public void TheEnteredNameShowsAtTheNextLaunch()
     {
         Launch();
         Run("name Ann Lee");
@@ -177,7 +177,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J12_CoinsAndSkinsSurviveARestart()
+    public void CoinsAndSkinsSurviveARestart()
     {
         Launch();
         Run("coin", "coin", "coin", "skins", "skin 2");
@@ -188,7 +188,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J13_TheAdsComponentInitialisesTheServiceAndShowsVideos()
+    public void TheAdsComponentInitialisesTheServiceAndShowsVideos()
     {
         Launch(firstFrame: false);
         Assert.False(Advertisement.isInitialized);
@@ -200,7 +200,7 @@ public class JobTests : World
     }
 
     [Fact]
-    public void J14_ThePulseSwingsBetweenThreeQuartersAndFiveQuarters()
+    public void ThePulseSwingsBetweenThreeQuartersAndFiveQuarters()
     {
         Launch();
         var sizes = Enumerable.Range(0, 120).Select(_ => { Engine.Step(); return game.scene.pulse.transform.localScale.x; }).ToList();
