@@ -125,7 +125,6 @@ namespace SnakeGame
                 snake.ColliderTailList.Add(tail.GetComponent<Collider>());
                 snake.spriteRendererList.Add(tail.transform.Find("sprite").GetComponent<SpriteRenderer>());
             }
-            snake.CountPoints = 3;
             main.SnakePrefab = snake.gameObject;
             main.PlayerPrefab = Make("Player", prefabs);
             main.PlayerPrefab.AddComponent<Player>();

@@ -69,7 +69,7 @@ namespace UnityEngine
 
         static float Degrees(float radians)
         {
-            float d = radians * 180f / MathF.PI;
+            float d = radians * Mathf.Rad2Deg;
             return d < 0f ? d + 360f : d;
         }
 
@@ -98,10 +98,10 @@ namespace UnityEngine
                 to = new Quaternion(-to.x, -to.y, -to.z, -to.w);
                 dot = -dot;
             }
-            float angle = MathF.Acos(Math.Min(dot, 1f)) * 2f * 180f / MathF.PI;
+            float angle = MathF.Acos(Math.Min(dot, 1f)) * 2f * Mathf.Rad2Deg;
             if (angle <= maxDegreesDelta) return to;
             // Spherical interpolation by the share of the angle that this step may turn.
-            float th = angle / 2f * MathF.PI / 180f, t = maxDegreesDelta / angle;
+            float th = angle / 2f / Mathf.Rad2Deg, t = maxDegreesDelta / angle;
             float a = MathF.Sin((1f - t) * th) / MathF.Sin(th), b = MathF.Sin(t * th) / MathF.Sin(th);
             return new Quaternion(a * from.x + b * to.x, a * from.y + b * to.y, a * from.z + b * to.z, a * from.w + b * to.w);
         }
